@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Declares no members, so on its own it adds no behaviour.
+/// </summary>
+public class SortingLayerExposed : MonoBehaviour {
+}
