@@ -8,7 +8,7 @@ using System.Collections.Generic;
 public class TurtleAIGuideScript : MonoBehaviour 
 {
 	private TutorialScript tutorial;
-	private FishMoveScript controller;
+	private TurtleMoveScript controller;
 	private GameObject player;
 	
 	public Transform[] path;
@@ -31,7 +31,7 @@ public class TurtleAIGuideScript : MonoBehaviour
 	void Awake()
 	{
 		tutorial = FindObjectOfType<TutorialScript>();
-		controller = GetComponent<FishMoveScript>();
+		controller = GetComponent<TurtleMoveScript>();
 		currentIndex = 0;
 		count = 0;
 		isStay = true;
