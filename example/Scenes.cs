@@ -101,6 +101,7 @@ public static class Scenes {
 		ui.settingBtn = new Button[6];
 		for (int i = 0; i < 6; i++) {
 			ui.settingBtn[i] = Add<Button>("Setting" + i, canvas.transform);
+			ui.settingBtn[i].interactable = false;
 		}
 		ui.pearl = Add<Text>("Pearls", canvas.transform);
 		ui.closePopup = Add<Image>("ClosePopup", Make("ClosePanel", canvas.transform).transform);

@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Generic;
+using System.Reflection;
 using FiveRocksUnity;
 using UnityEngine;
 using Xunit;
@@ -36,6 +36,11 @@ public abstract class GameTest {
 		Application.LoadLevelAsync(scene);
 		Engine.Frame(0);
 		Engine.Frame(1 / 60f);
+	}
+
+	// A script's private field, which the engine's inspector would show.
+	protected static T Field<T>(object target, string name) {
+		return (T)target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
 	}
 
 	protected static void Run(float seconds) {
