@@ -7,7 +7,7 @@ using Object = UnityEngine.Object;
 
 // The start: plays the engine's part (60 frames a second, and the overlaps its physics would
 // detect) and a player's, from the title through the tutorial and the world map to stage 2.
-int loads = 0, acted = 0, seenPearls = 0, seenStep = -1;
+int loads = 0, acted = 0, seenPearls = 0;
 string seenText = null;
 bool cleared = false;
 HashSet<Object> told = new HashSet<Object>();
@@ -79,9 +79,7 @@ void Stage(string scene, bool first) {
 	Vector3? target = null;
 	ItemScript pearl = Object.FindObjectOfType<ItemScript>();
 	if (tutorial != null && tutorial.step < 3) {
-		// Lifts the finger for a frame when a new hint comes.
-		Touch(tutorial.step == seenStep && tutorial.step == 1 ? -1 : tutorial.step == seenStep && tutorial.step == 2 ? 1 : 0);
-		seenStep = tutorial.step;
+		Touch(tutorial.step == 1 ? -1 : tutorial.step == 2 ? 1 : 0);
 	}
 	else {
 		target = tutorial != null && tutorial.step == 3 ? tutorial.goal1.position

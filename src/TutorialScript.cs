@@ -136,6 +136,7 @@ public class TutorialScript : MonoBehaviour
 				timer += Time.deltaTime;
 				if(timer > 1)
 				{
+					timer = 0.0f;
 					step++;
 					nextSprite = dirSprite[2];
 					SetGuideText("Tutorial.step4");
@@ -157,6 +158,7 @@ public class TutorialScript : MonoBehaviour
 				timer += Time.deltaTime;
 				if(timer > 1)
 				{
+					timer = 0.0f;
 					step++;
 					nextSprite = dirSprite[1];
 					SetGuideText("Tutorial.step5");
