@@ -49,6 +49,23 @@ public abstract class GameTest {
 		}
 	}
 
+	// A camera and a 10 by 10 water grid of 8 by 8 cells facing it, its grid's z along the world's y.
+	protected static RippleScript Water() {
+		Make("Main Camera", g => {
+			g.tag = "MainCamera";
+			g.AddComponent<Camera>();
+		}, 0, 0).transform.position = new Vector3(0, 0, -10);
+		RippleScript ripple = null;
+		Make("Water", g => {
+			g.transform.eulerAngles = new Vector3(270, 0, 0);
+			g.AddComponent<MeshFilter>();
+			ripple = g.AddComponent<RippleScript>();
+			ripple.cols = ripple.rows = 8;
+			typeof(RippleScript).GetMethod("GenerateMesh", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ripple, null);
+		});
+		return ripple;
+	}
+
 	// An object built inactive, given its parts and fields, then woken, as the engine loads one.
 	protected static GameObject Make(string name, Action<GameObject> compose, float x = 0, float y = 0) {
 		GameObject g = new GameObject(name);
