@@ -44,17 +44,20 @@ public abstract class GameTest {
 	}
 
 	protected static void Run(float seconds) {
-		for (float t = 0; t < seconds; t += 1 / 60f) {
+		for (int frame = (int)System.Math.Round(seconds * 60); frame > 0; frame--) {
 			Engine.Frame(1 / 60f);
 		}
 	}
 
+	protected static Camera Cam() {
+		GameObject g = Make("Main Camera", c => c.AddComponent<Camera>().tag = "MainCamera");
+		g.transform.position = new Vector3(0, 0, -10);
+		return g.GetComponent<Camera>();
+	}
+
 	// A camera and a 10 by 10 water grid of 8 by 8 cells facing it, its grid's z along the world's y.
 	protected static RippleScript Water() {
-		Make("Main Camera", g => {
-			g.tag = "MainCamera";
-			g.AddComponent<Camera>();
-		}, 0, 0).transform.position = new Vector3(0, 0, -10);
+		Cam();
 		RippleScript ripple = null;
 		Make("Water", g => {
 			g.transform.eulerAngles = new Vector3(270, 0, 0);
