@@ -46,6 +46,7 @@ for (int frame = 0; frame < 60 * 300 && Application.loadedLevelName != "2"; fram
 	}
 }
 Console.WriteLine("== scene " + Application.loadedLevelName + ": the session is over");
+return Application.loadedLevelName == "2" ? 0 : 1;
 
 void Stage(string scene, bool first) {
 	UIGameScript ui = Object.FindObjectOfType<UIGameScript>();
@@ -96,6 +97,7 @@ void Stage(string scene, bool first) {
 	foreach (Component other in Object.FindObjectsOfType<ItemScript>().Cast<Component>().Concat(Object.FindObjectsOfType<FinishScript>())) {
 		if ((other.transform.position - fish.transform.position).magnitude < 1 && told.Add(other)) {
 			other.gameObject.SendMessage("OnTriggerEnter2D", fish.GetComponent<Collider2D>());
+			fish.gameObject.SendMessage("OnTriggerEnter2D", other.GetComponent<Collider2D>());
 		}
 	}
 }
