@@ -1,10 +1,7 @@
 // Stand-ins for the analytics start (GoogleAnalytics) and the store's rating page (AN_PoupsProxy):
-// nothing is sent or opened; they keep what was asked.
+// nothing is sent or opened; the rating page keeps the url it was asked for.
 public static class GoogleAnalytics {
-	public static bool tracking;
-
 	public static void StartTracking() {
-		tracking = true;
 	}
 }
 

@@ -269,10 +269,6 @@ namespace UnityEngine {
 			(parameters ??= new Dictionary<string, object>())[name] = value;
 		}
 
-		public float GetFloat(string name) {
-			return parameters != null && parameters.TryGetValue(name, out object v) ? (float)v : 0;
-		}
-
 		public void Play(string stateName) {
 			playing = stateName;
 		}

@@ -52,10 +52,6 @@ namespace UnityEngine {
 			return new Vector2(a.x * d, a.y * d);
 		}
 
-		public static Vector2 operator *(float d, Vector2 a) {
-			return a * d;
-		}
-
 		public static Vector2 operator /(Vector2 a, float d) {
 			return new Vector2(a.x / d, a.y / d);
 		}
@@ -66,10 +62,6 @@ namespace UnityEngine {
 
 		public static implicit operator Vector3(Vector2 v) {
 			return new Vector3(v.x, v.y, 0);
-		}
-
-		public override string ToString() {
-			return string.Format("({0:F1}, {1:F1})", x, y);
 		}
 	}
 
@@ -135,16 +127,8 @@ namespace UnityEngine {
 			return new Vector3(a.x * d, a.y * d, a.z * d);
 		}
 
-		public static Vector3 operator *(float d, Vector3 a) {
-			return a * d;
-		}
-
 		public static Vector3 operator /(Vector3 a, float d) {
 			return new Vector3(a.x / d, a.y / d, a.z / d);
-		}
-
-		public override string ToString() {
-			return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z);
 		}
 	}
 
