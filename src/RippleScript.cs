@@ -133,10 +133,10 @@ public class RippleScript : MonoBehaviour {
                 float realGridCellWidth = (bounds.max.x - bounds.min.x) / cols;
                 float realGridCellHeight = (bounds.max.z - bounds.min.z) / rows;
 
-                // Measured from the max edge, so the axis is mirrored. textureCoord.x 0.25 on a
-                // 10-wide mesh gives 7.5, which is column 96 with cols 128.
-                float x = bounds.max.x - bounds.min.x - (bounds.max.x - bounds.min.x) * hit.textureCoord.x;
-                float z = bounds.max.z - bounds.min.z - (bounds.max.z - bounds.min.z) * hit.textureCoord.y;
+                // Measured from the min edge, as the grid and the uv run. textureCoord.x 0.25 on a
+                // 10-wide mesh gives 2.5, which is column 32 with cols 128.
+                float x = (bounds.max.x - bounds.min.x) * hit.textureCoord.x;
+                float z = (bounds.max.z - bounds.min.z) * hit.textureCoord.y;
 
                 float indexX = x / realGridCellWidth;
                 float indexY = z / realGridCellHeight;
@@ -156,8 +156,8 @@ public class RippleScript : MonoBehaviour {
             float realGridCellWidth = (bounds.max.x - bounds.min.x) / cols;
             float realGridCellHeight = (bounds.max.z - bounds.min.z) / rows;
 
-            float x = bounds.max.x - bounds.min.x - (bounds.max.x - bounds.min.x) * hit.textureCoord.x;
-            float z = bounds.max.z - bounds.min.z - (bounds.max.z - bounds.min.z) * hit.textureCoord.y;
+            float x = (bounds.max.x - bounds.min.x) * hit.textureCoord.x;
+            float z = (bounds.max.z - bounds.min.z) * hit.textureCoord.y;
 
             float indexX = x / realGridCellWidth;
             float indexY = z / realGridCellHeight;
@@ -171,9 +171,9 @@ public class RippleScript : MonoBehaviour {
         int x = 0;
         int y = 0;
         int index = 0;
-        // Only rows 1..rows-2 and columns 1..cols-1 are updated. The border cells are never
+        // Only rows 1..rows-1 and columns 1..cols-1 are updated. The border cells are never
         // written here.
-        for (y = 1; y < rows - 1; y++)
+        for (y = 1; y < rows; y++)
         {
             for (x = 1; x < cols; x++)
             {

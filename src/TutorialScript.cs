@@ -237,8 +237,14 @@ public class TutorialScript : MonoBehaviour
 	
 	public void SetGuideText(string msg)
 	{
+		string label = ScriptLocalization.Get(msg);
+		// The text already shown or on its way in keeps its fade.
+		if(label == nextLabel)
+		{
+			return;
+		}
 		isFadeIn = false;
 		// The text is only queued here; Update shows it after the current text fades out.
-		nextLabel = ScriptLocalization.Get(msg);
+		nextLabel = label;
 	}
 }

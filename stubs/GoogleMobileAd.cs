@@ -1,5 +1,6 @@
 // Stand-in for the mobile ads plug-in (GoogleMobileAd, GoogleMobileAdBanner, GADBannerSize,
-// SA_Singleton, UM_AdManager): no ad service is reached; a shown banner counts as loaded.
+// SA_Singleton, UM_AdManager): no ad service is reached; a banner loads by itself on a following
+// frame, or when shown.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -20,6 +21,12 @@ public static class GoogleMobileAd {
 	public static GoogleMobileAdBanner CreateAdBanner(TextAnchor anchor, GADBannerSize size) {
 		GoogleMobileAdBanner banner = new GoogleMobileAdBanner(++lastId, size);
 		banners[banner.id] = banner;
+		// It loads by itself on a following frame, unless destroyed by then.
+		Engine.nextFrame += () => {
+			if (banners.ContainsKey(banner.id)) {
+				banner.Load();
+			}
+		};
 		return banner;
 	}
 
@@ -65,8 +72,14 @@ public class GoogleMobileAdBanner {
 
 	public void Show() {
 		visible = true;
+		Load();
+	}
+
+	// A loaded banner shows unless ShowOnLoad was turned off, and tells its listeners.
+	internal void Load() {
 		if (!IsLoaded) {
 			IsLoaded = true;
+			visible |= ShowOnLoad;
 			loadedListeners.ForEach(listener => listener());
 		}
 	}

@@ -139,7 +139,7 @@ namespace UnityEngine {
 		}
 	}
 
-	// Joints hold their values.
+	// Joints hold their values; a hinge's motor turns its jointAngle in the physics step.
 	public class Joint2D : Behaviour {
 		public Rigidbody2D connectedBody;
 	}
@@ -194,6 +194,7 @@ namespace UnityEngine {
 	}
 
 	public class Renderer : Component {
+		internal bool seen;
 	}
 
 	public class MeshRenderer : Renderer {

@@ -28,7 +28,7 @@ public class HazardTests : GameTest {
 		target.gameObject.SendMessage(message, message.StartsWith("OnCollision") ? new Collision2D(other) : other);
 	}
 
-	// Hinge joints on the children of the object's children, as the plants have them.
+	// Hinge joints, their motors on, on the children of the object's children, as the plants have them.
 	static HingeJoint2D[] Joints(GameObject plant, int count) {
 		HingeJoint2D[] joints = new HingeJoint2D[count];
 		Transform stem = new GameObject("Stem").transform;
@@ -36,8 +36,24 @@ public class HazardTests : GameTest {
 		for (int i = 0; i < count; i++) {
 			joints[i] = new GameObject("Part").AddComponent<HingeJoint2D>();
 			joints[i].transform.parent = stem;
+			joints[i].useMotor = true;
+			joints[i].motor = new JointMotor2D { motorSpeed = 50 };
 		}
 		return joints;
+	}
+
+	// Over a second, each joint swings past -3 and 3 degrees and no farther than the limit.
+	static void Swings(HingeJoint2D[] joints, float limit) {
+		float[] low = new float[joints.Length], high = new float[joints.Length];
+		for (int frame = 0; frame < 60; frame++) {
+			Engine.Frame(1 / 60f);
+			for (int i = 0; i < joints.Length; i++) {
+				low[i] = Math.Min(low[i], joints[i].jointAngle);
+				high[i] = Math.Max(high[i], joints[i].jointAngle);
+			}
+		}
+		Assert.All(low, a => Assert.InRange(a, -limit, -3));
+		Assert.All(high, a => Assert.InRange(a, 3, limit));
 	}
 
 	[Fact]
@@ -57,23 +73,24 @@ public class HazardTests : GameTest {
 
 	[Fact]
 	public void TheBubbleRisesPushesAndPops() {
+		Cam();
 		GameObject vent = Make("Vent", g => g.transform.eulerAngles = new Vector3(0, 0, 90));
 		BubbleScript bubble = With<BubbleScript>(g => {
 			g.AddComponent<Rigidbody2D>();
+			g.AddComponent<SpriteRenderer>();
 			g.transform.parent = vent.transform;
 		});
 		bubble.Force();
+		Time.timeScale = 0;
+		Run(10);
+		Assert.True(bubble.gameObject.activeSelf);
+		Assert.Contains("Bubble", MasterAudio.fired);
+		Time.timeScale = 1;
 		Engine.Frame(1 / 60f);
 		Assert.Equal(-200 / 60f, bubble.rigidbody2D.velocity.x, 3);
 		Assert.Equal(0, bubble.rigidbody2D.velocity.y, 3);
 		Run(0.5f);
 		Assert.True(bubble.rigidbody2D.velocity.x < -200 / 60f - 0.4f);
-		Time.timeScale = 0;
-		Run(10);
-		Assert.True(bubble.gameObject.activeSelf);
-		Time.timeScale = 1;
-		bubble.gameObject.SendMessage("OnBecameVisible");
-		Assert.Contains("Bubble", MasterAudio.fired);
 
 		Collider2D twin = Other("Untagged", -1, 0);
 		twin.name = bubble.name;
@@ -130,9 +147,13 @@ public class HazardTests : GameTest {
 	[InlineData(true, -0.5f, -0.866f)]
 	[InlineData(false, -0.5f, 0.866f)]
 	public void WhirlpoolsPushTaggedBodiesAroundAndSpin(bool right, float x, float y) {
-		WaterFlowCircularScript pool = Make("Pool", g => g.AddComponent<WaterFlowCircularScript>().rotateRight = right).GetComponent<WaterFlowCircularScript>();
+		Cam();
+		WaterFlowCircularScript pool = Make("Pool", g => {
+			g.AddComponent<SpriteRenderer>();
+			g.AddComponent<WaterFlowCircularScript>().rotateRight = right;
+		}, 20).GetComponent<WaterFlowCircularScript>();
 		Assert.Equal(right ? -1 : 1, pool.transform.localScale.x);
-		Collider2D fish = Other("Player", 1, 0), weed = Other("Untagged", 1, 0);
+		Collider2D fish = Other("Player", 21, 0), weed = Other("Untagged", 21, 0);
 		Tell(pool, "OnTriggerStay2D", fish);
 		Tell(pool, "OnTriggerStay2D", weed);
 		Engine.Frame(0.01f);
@@ -140,7 +161,8 @@ public class HazardTests : GameTest {
 		Assert.Equal(y * 2, fish.rigidbody2D.velocity.y, 2);
 		Assert.Equal(Vector2.zero, weed.rigidbody2D.velocity);
 		Assert.Equal(0, pool.transform.eulerAngles.z);
-		pool.gameObject.SendMessage("OnBecameVisible");
+		pool.transform.position = Vector3.zero;
+		Engine.Frame(0);
 		Engine.Frame(0.1f);
 		Assert.Equal(right ? 340 : 20, pool.transform.eulerAngles.z, 2);
 	}
@@ -159,7 +181,8 @@ public class HazardTests : GameTest {
 
 	[Fact]
 	public void SpinnersTurnAndMoversSwing() {
-		SawScript saw = With<SawScript>();
+		Cam();
+		SawScript saw = With<SawScript>(g => g.AddComponent<SpriteRenderer>(), 20);
 		saw.rotateSpeed = 60;
 		PropellerScript propeller = With<PropellerScript>();
 		propeller.rotateSpeed = 60;
@@ -170,24 +193,28 @@ public class HazardTests : GameTest {
 		Assert.Equal(0, saw.transform.eulerAngles.z);
 		Assert.Equal(5, propeller.transform.eulerAngles.z, 2);
 		Assert.Equal(1, mover.transform.position.x, 3);
-		saw.gameObject.SendMessage("OnBecameVisible");
 		Engine.Frame(0.5f);
-		Assert.Equal(325, saw.transform.eulerAngles.z, 2);
 		Assert.Equal(0.75f, mover.transform.position.x, 3);
 		Time.timeScale = 0;
 		Run(0.5f);
 		Assert.Equal(0.75f, mover.transform.position.x, 3);
+		Time.timeScale = 1;
+		saw.transform.position = Vector3.zero;
+		Engine.Frame(0);
+		Engine.Frame(0.5f);
+		Assert.Equal(295, saw.transform.eulerAngles.z, 2);
+		saw.transform.position = new Vector3(20, 0, 0);
+		Engine.Frame(0);
+		Run(1);
+		Assert.Equal(295, saw.transform.eulerAngles.z, 2);
 	}
 
 	[Fact]
 	public void AnemonesSwingAndOpenWhileSomethingStays() {
 		HingeJoint2D[] joints = null;
 		SeaanemoneScript anemone = With<SeaanemoneScript>(g => joints = Joints(g, 2));
-		joints[0].jointAngle = 4;
-		joints[1].jointAngle = -4;
-		Engine.Frame(1 / 60f);
-		Assert.Equal((-50f, 100f), (joints[0].motor.motorSpeed, joints[0].motor.maxMotorTorque));
-		Assert.Equal(50, joints[1].motor.motorSpeed);
+		Swings(joints, 3.9f);
+		Assert.Equal(100, joints[0].motor.maxMotorTorque);
 		Assert.False(anemone.GetComponent<Animator>().GetBool("isOpen"));
 
 		SeaanemoneTriggerScript trigger = Make("Trigger", g => {
@@ -208,14 +235,13 @@ public class HazardTests : GameTest {
 		HingeJoint2D[] joints = null;
 		SeaweedScript weed = With<SeaweedScript>(g => joints = Joints(g, 2));
 		weed.rotateRight = false;
-		joints[0].jointAngle = 4;
-		joints[1].jointAngle = -4;
 		Run(0.5f);
 		Assert.Equal((-20f, 50f), (joints[0].motor.motorSpeed, joints[0].motor.maxMotorTorque));
-		Assert.Equal(-20, joints[1].motor.motorSpeed);
+		Assert.True(joints[1].jointAngle < -8);
 		Run(0.6f);
 		Assert.False(weed.isOpen);
-		Assert.Equal(new[] { -20f, 20f }, Array.ConvertAll(joints, j => j.motor.motorSpeed));
+		Run(1.2f);
+		Swings(joints, 3.4f);
 	}
 
 	[Fact]

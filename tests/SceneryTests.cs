@@ -19,19 +19,19 @@ public class SceneryTests : GameTest {
 		Mesh mesh = Field<Mesh>(water, "mesh");
 		Assert.Equal(81, mesh.vertices.Length);
 		Assert.Equal(384, mesh.triangles.Length);
-		// The grid is read from its max edge: world (2.5, 2.5) lands on grid point (2, 2).
-		water.forceInput(new Vector2(2.5f, 2.5f));
+		// World (2.7, 2.3) lies over grid point (6, 5); its mirror would be (1, 2).
+		water.forceInput(new Vector2(2.7f, 2.3f));
 		Engine.Frame(1 / 60f);
-		Assert.Equal(20, Highest(mesh));
-		Assert.Equal(3.996f, mesh.vertices[20].y, 3);
+		Assert.Equal(51, Highest(mesh));
+		Assert.Equal(3.996f, mesh.vertices[51].y, 3);
 		Run(3 / 60f);
-		Assert.Contains(mesh.vertices.Skip(9 * 5), v => v.y != 0);
+		Assert.Contains(mesh.vertices.Skip(9 * 7).Take(9), v => v.y != 0);
 		water.dampner = 0.5f;
 		Run(30 / 60f);
 		Assert.All(mesh.vertices, v => Assert.Equal(0, v.y));
-		Input.SetMouse(Camera.main.WorldToScreenPoint(new Vector3(-2.5f, -2.5f, 0)), true);
+		Input.SetMouse(Camera.main.WorldToScreenPoint(new Vector3(-2.7f, -1.2f, 0)), true);
 		Engine.Frame(1 / 60f);
-		Assert.Equal(60, Highest(mesh));
+		Assert.Equal(28, Highest(mesh));
 	}
 
 	[Fact]
@@ -61,8 +61,8 @@ public class SceneryTests : GameTest {
 		anchors[0].position = Vector3.zero;
 		Engine.Frame(1 / 60f);
 		Assert.NotEqual(anchors[0].position, line.positions[0]);
-		net.gameObject.SendMessage("OnBecameVisible");
-		Engine.Frame(1 / 60f);
+		Cam();
+		Run(2 / 60f);
 		Assert.Equal(anchors[0].position, line.positions[0]);
 	}
 

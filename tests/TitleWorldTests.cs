@@ -103,6 +103,8 @@ public class TitleWorldTests : GameTest {
 	public void EscapeOnTheMapSwapsTheBannerForTheExitPopup() {
 		Load("world");
 		GoogleMobileAdBanner banner = Field<GoogleMobileAdBanner>(World, "bannerAd"), ad = Field<GoogleMobileAdBanner>(World, "closeAd");
+		Assert.True(banner.visible);
+		Assert.False(ad.visible);
 		Escape();
 		Assert.True(World.closePopup.IsActive());
 		Assert.Equal(new Vector2(316, 450), World.closePopup.rectTransform.sizeDelta);

@@ -75,6 +75,7 @@ public class TutorialTests : GameTest {
 		Run(5);
 		Assert.True((turtle.pearl[0].position - turtle.transform.position).magnitude < 1);
 		Assert.Equal("Eat the pearl to go on.", Tutorial.text.text);
+		Assert.True(Tutorial.text.color.a >= 1);
 		Assert.False(turtle.isFinish());
 		foreach (Transform pearl in turtle.pearl) {
 			pearl.gameObject.SetActive(false);
