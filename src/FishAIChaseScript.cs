@@ -20,6 +20,7 @@ public class
 	private int count;
 	private bool isRoutine;
 	private bool isSearching;
+	private Transform nextTarget;
 	
 	private float scanTimer;
 	private float timer;
@@ -67,8 +68,10 @@ public class
 					animator.SetBool("isChase", !this.isRoutine);
 				}
 
-				// Fires every frame once a player exists, whether or not it is chasing.
-				MasterAudio.FireCustomEvent("isChase", player.transform.position);
+				// Fires every frame while it is chasing.
+				if (!this.isRoutine) {
+					MasterAudio.FireCustomEvent("isChase", player.transform.position);
+				}
 			}
 		}
 
@@ -100,9 +103,10 @@ public class
 	}
 	
 	private void SetDestination(Transform _transform) {
-		// Only one path request at a time; new targets are dropped until the callback comes back,
-		// but null still stops the fish at once.
+		// Only one path request at a time; the last target asked for meanwhile is sought when the
+		// callback comes back, but null still stops the fish at once.
 		if (_transform != null && this.isSearching) {
+			this.nextTarget = _transform;
 			return;
 		}
 
@@ -119,12 +123,19 @@ public class
 	}
 	
 	/// <summary>
-	/// Called back by PolyNav2D when the path is found, and clears the pending flag.
+	/// Called back by PolyNav2D when the path is found, and clears the pending flag; a target that
+	/// waited meanwhile is asked for next.
 	/// </summary>
 	private void SetPath(List<Vector2> _path) {
 		this.isSearching = false;
 		
 		this.controller.SetPath(_path);
+
+		if (this.nextTarget != null) {
+			Transform target = this.nextTarget;
+			this.nextTarget = null;
+			this.SetDestination(target);
+		}
 	}
 
 	private void OnDrawGizmos() {

@@ -129,7 +129,8 @@ public class
 	private void SetPath(List<Vector2> _path) {
 		this.isSearching = false;
 		
-		this.controller.SetPath(_path);
+		// A path found after the guide was told to stay is dropped.
+		this.controller.SetPath(this.isStay ? null : _path);
 	}
 
 	private void OnDrawGizmos() {

@@ -35,9 +35,14 @@ public class
 			// count is raised before the check, so loop N gives N runs after the first; loop 0
 			// repeats forever.
 			if (count <= loop || loop == 0) {
-				// A random comparer breaks the sort's rules; it is used only to shuffle the order,
-				// and the list is shared with the mover.
-				this._path.Sort((x,y) => Random.value < 0.5f ? -1 : 1);
+				// Shuffles the order in place, each order as likely as another; the list is shared
+				// with the mover.
+				for (int i = this._path.Count - 1; i > 0; i--) {
+					int j = Random.Range(0, i + 1);
+					Vector2 temp = this._path[i];
+					this._path[i] = this._path[j];
+					this._path[j] = temp;
+				}
 				controller.SetPath(_path);
 			}
 		}

@@ -40,6 +40,7 @@ public class
 				// forever.
 				if (count <= loop || loop == 0) {
 					controller.SetPath(_path);
+					this.startTimer = 0;
 				}
 				else if (resetDelay > 0) {
 					resetTimer += Time.deltaTime;

@@ -42,6 +42,9 @@ public class RenderScript : MonoBehaviour {
         mesh.Optimize();
 	}
     void OnDestroy () {
+        // The material and mesh made in Awake are this object's own, so they go with it.
+        Destroy (meshRenderer.material);
+        Destroy (meshFilter.mesh);
         Destroy (meshRenderer);
         Destroy (meshFilter);
     }

@@ -73,7 +73,9 @@ public class RippleScript : MonoBehaviour {
 
     void splashAtPoint(int x, int y)
     {
-        // Writes a 3x3 block with no bounds check, so x must lie in 1..cols-1 and y in 1..rows-1.
+        // Writes a 3x3 block, so a point on the border is moved in to 1..cols-1 and 1..rows-1.
+        x = Mathf.Clamp(x, 1, cols - 1);
+        y = Mathf.Clamp(y, 1, rows - 1);
         int index = y * (cols + 1) + x;
         buffer1[index] = splashForce;
 

@@ -152,7 +152,8 @@ public class TurtleAIGuideScript : MonoBehaviour
 	void SetPath(List<Vector2> _path)
 	{
 		isSearching = false;
-		controller.SetPath(_path);
+		// A path found after the turtle was told to stay is dropped.
+		controller.SetPath(isStay ? null : _path);
 	}
 	
 	void OnDrawGizmos()

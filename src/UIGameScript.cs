@@ -120,7 +120,8 @@ public class UIGameScript : MonoBehaviour
 			player = FindObjectOfType<FishControllerScript>();
 		}
 		
-		if(Input.GetKeyDown(KeyCode.Escape))
+		// Like viewPause, Escape pauses only a live fish, and not over the clear popup.
+		if(Input.GetKeyDown(KeyCode.Escape) && player != null && player.isLive && !clearPopup.IsActive())
 		{
 			pausePopup.gameObject.SetActive(true);
 			Pause();
@@ -293,10 +294,12 @@ public class UIGameScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Runs on both pause and resume, since pauseStatus is not checked.
+	/// Tracks a retire when the app goes to the background, not when it returns.
 	/// </summary>
 	void OnApplicationPause(bool pauseStatus)
 	{
+		if (!pauseStatus)
+			return;
 		int retryCount = CryptoPlayerPrefs.GetInt("retryCount", 0);
 		FiveRocksUnity.FiveRocks.TrackEvent("ingame", "ingame_retire_info", Application.loadedLevelName, "Home", "stage play time", (long)((int)Time.timeSinceLevelLoad / 10 * 10), "total retry", (long)retryCount);
 	}

@@ -200,6 +200,10 @@ namespace UnityEngine {
 		internal static float Clamp01(float t) {
 			return Math.Clamp(t, 0, 1);
 		}
+
+		public static int Clamp(int value, int min, int max) {
+			return Math.Clamp(value, min, max);
+		}
 	}
 
 	public static class Random {
@@ -211,6 +215,10 @@ namespace UnityEngine {
 
 		public static float Range(float min, float max) {
 			return min + (max - min) * value;
+		}
+
+		public static int Range(int min, int max) {
+			return random.Next(min, max);
 		}
 	}
 

@@ -125,19 +125,33 @@ public class AiFishTests : GameTest {
 		mover.SetPath(null);
 		Run(1 / 60f);
 		Assert.Null(Field<List<Vector2>>(mover, "path"));
+
+		// A fair shuffle puts the last point first about a third of the time.
+		wanderer.loop = 0;
+		int lastFirst = 0;
+		for (int i = 0; i < 600; i++) {
+			Vector2 last = run[2];
+			mover.SetPath(null);
+			Run(1 / 60f);
+			lastFirst += run[0].Equals(last) ? 1 : 0;
+		}
+		Assert.InRange(lastFirst, 150, 250);
 	}
 
 	[Fact]
 	public void TheSimpleRunnerStartsLateAndResets() {
 		Transform[] path = Points(0, 5);
-		FishAISimpleScript runner = Swimmer<FishAISimpleScript>(s => { s.path = path; s.loop = 1; s.startDelay = 1; s.resetDelay = 2; s.rigidbody2D.isKinematic = true; });
-		Run(0.9f);
-		Assert.Null(Heading(runner));
-		Run(0.2f);
-		Assert.Equal(new Vector2(0, 5), Heading(runner));
-		runner.GetComponent<FishMoveScript>().SetPath(null);
+		FishAISimpleScript runner = Swimmer<FishAISimpleScript>(s => { s.path = path; s.loop = 2; s.startDelay = 1; s.resetDelay = 2; s.rigidbody2D.isKinematic = true; });
+		// Each run, the first and the next, waits startDelay.
+		for (int run = 0; run < 2; run++) {
+			Run(0.9f);
+			Assert.Null(Heading(runner));
+			Run(0.2f);
+			Assert.Equal(new Vector2(0, 5), Heading(runner));
+			runner.GetComponent<FishMoveScript>().SetPath(null);
+		}
 		runner.transform.position = new Vector3(0, 5, 0);
-		Run(1.9f);
+		Run(2.9f);
 		Assert.Equal(new Vector3(0, 5, 0), runner.transform.position);
 		Run(0.2f);
 		Assert.Equal(Vector3.zero, runner.transform.position);

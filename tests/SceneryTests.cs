@@ -32,6 +32,10 @@ public class SceneryTests : GameTest {
 		Input.SetMouse(Camera.main.WorldToScreenPoint(new Vector3(-2.7f, -1.2f, 0)), true);
 		Engine.Frame(1 / 60f);
 		Assert.Equal(28, Highest(mesh));
+		// A press on the border splashes grid point (7, 1) inside it, whose block holds row 0's 6 to 8.
+		Input.SetMouse(Camera.main.WorldToScreenPoint(new Vector3(4.9f, -4.9f, 0)), true);
+		Engine.Frame(1 / 60f);
+		Assert.All(mesh.vertices.Skip(6).Take(3), v => Assert.Equal(2, v.y));
 	}
 
 	[Fact]

@@ -130,6 +130,9 @@ public class StageTests : GameTest {
 		Hud.SetPearl(2);
 		Tell(Object.FindObjectOfType<FinishScript>(), "OnTriggerEnter2D", Fish);
 		Assert.True(Hud.clearPopup.IsActive());
+		Input.PressKey(KeyCode.Escape);
+		Run(1 / 60f);
+		Assert.False(Hud.pausePopup.IsActive());
 		Assert.Equal(new[] { true, true, false }, Hud.pearl.Select(p => p.gameObject.activeSelf));
 		Assert.Equal(0, Time.timeScale);
 		Assert.True(Banner);
@@ -194,6 +197,8 @@ public class StageTests : GameTest {
 		Load("1");
 		Tell(Fish, "OnCollisionEnter2D", GameObject.FindGameObjectWithTag("Enemy").transform);
 		Hud.viewPause();
+		Input.PressKey(KeyCode.Escape);
+		Run(1 / 60f);
 		Assert.False(Hud.pausePopup.IsActive());
 		Assert.Equal(1, Time.timeScale);
 		Hud.gameObject.SendMessage("OnApplicationPause", true);
