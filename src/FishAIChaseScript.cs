@@ -1,8 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic; 
 
-public class
- FishAIChaseScript : MonoBehaviour {
+public class FishAIChaseScript : MonoBehaviour {
 	public bool sensible;
 	public float senseRange = 3.0f;
 

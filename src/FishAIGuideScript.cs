@@ -1,8 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic; 
 
-public class
- FishAIGuideScript : MonoBehaviour {
+public class FishAIGuideScript : MonoBehaviour {
 	public float senseRange = 3.0f;
 	
 	public int loop;

@@ -1,8 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public class
- FishAIRandomScript : MonoBehaviour {
+public class FishAIRandomScript : MonoBehaviour {
 	public int loop;
 	public Transform[] path;
 

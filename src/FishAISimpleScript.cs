@@ -1,8 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
  
-public class
- FishAISimpleScript : MonoBehaviour {
+public class FishAISimpleScript : MonoBehaviour {
 	public float startDelay;
 	public float resetDelay;
 	public int loop;
