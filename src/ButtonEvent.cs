@@ -160,8 +160,8 @@ public class ButtonEvent : MonoBehaviour, IPointerEnterHandler, IEventSystemHand
 			PointerEventData pd = eventData as PointerEventData;
 			// A press that started here stays highlighted when dragged outside; hover counts only
 			// with no press or a press on this object.
-			isHighlighted = (this.isPointerDown && !this.isPointerInside && pd.pointerPress == base.gameObject) ||
-				((!this.isPointerDown && this.isPointerInside && pd.pointerPress == base.gameObject) ||
+			isHighlighted = (this.isPointerDown && !this.isPointerInside && pd.pointerPress == gameObject) ||
+				((!this.isPointerDown && this.isPointerInside && pd.pointerPress == gameObject) ||
 				(!this.isPointerDown && this.isPointerInside && pd.pointerPress == null));
 		}
 		

@@ -189,7 +189,7 @@ public class RippleScript : MonoBehaviour {
 
                 // The cast truncates toward zero, so small ripples die out. With 0.999, 500
                 // becomes 499.
-                dest[index] = (int)((float)dest[index] * dampner);
+                dest[index] = (int)(dest[index] * dampner);
             }
         }
     }

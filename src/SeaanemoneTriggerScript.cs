@@ -18,7 +18,7 @@ public class SeaanemoneTriggerScript : MonoBehaviour {
 		bool hide = true;
 		for(int j=0;j<seaanemoneList.Length;j++){
 
-			GameObject a = (GameObject)seaanemoneList[j];
+			GameObject a = seaanemoneList[j];
 
 			if(!a.GetComponent<SeaanemoneScript>().isOpen){
 				hide = false;
@@ -42,7 +42,7 @@ public class SeaanemoneTriggerScript : MonoBehaviour {
 	/// </summary>
 	void OnTriggerStay2D(Collider2D other) {
 		for(int j=0;j<seaanemoneList.Length;j++){
-			GameObject a = (GameObject)seaanemoneList[j];
+			GameObject a = seaanemoneList[j];
 			a.GetComponent<SeaanemoneScript>().isOpen = true;
 		}
 	}

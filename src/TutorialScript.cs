@@ -190,7 +190,7 @@ public class TutorialScript : MonoBehaviour
 			if(angle < -180.0f) angle += 360.0f;
 			// Within 30 degrees the hint only points toward the turn needed; beyond that, turning
 			// the wrong way is blocked.
-			if(angle <= 30.0f && angle > 1.0f * -30.0f)
+			if(angle <= 30.0f && angle > -30.0f)
 			{
 				if(angle > 0)
 				{
@@ -212,7 +212,7 @@ public class TutorialScript : MonoBehaviour
 					return false;
 				}
 			}
-			else if(angle < 1.0f * -30)
+			else if(angle < -30)
 			{
 				imgMoveR.gameObject.SetActive(false);
 				imgMoveL.gameObject.SetActive(true);

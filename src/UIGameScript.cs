@@ -99,7 +99,7 @@ public class UIGameScript : MonoBehaviour
 			// overPopup check keeps it from opening again every frame.
 			if (!player.isLive && !overPopup.IsActive() && timer > 2.0f)
 			{
-				string enemy = UnityEngine.PlayerPrefs.GetString("Enemy", "Unknown");
+				string enemy = PlayerPrefs.GetString("Enemy", "Unknown");
 				// Play time is floored to 10 s steps, so 37.8 s reports 30.
 				FiveRocksUnity.FiveRocks.TrackEvent("ingame", "ingame_fail_info", enemy, string.Format("{0}", pearlCount), "stage play time", (long)((int)Time.timeSinceLevelLoad / 10 * 10));
 				Pause();
