@@ -2,12 +2,12 @@ using UnityEngine;
 
 public class SeaanemoneTriggerScript : MonoBehaviour {
 	public GameObject[] seaanemoneList;
-	private Vector3 originalPosition;
+	private Vector3 hidePosition;
 	private Vector3 triggerPosition;
 
 	void Awake () {
 		// Needs a child named HidePosition. Both positions are captured once.
-		originalPosition = transform.FindChild("HidePosition").position;
+		hidePosition = transform.FindChild("HidePosition").position;
 		triggerPosition = transform.position;
 	}
 	
@@ -28,7 +28,7 @@ public class SeaanemoneTriggerScript : MonoBehaviour {
 
 		Vector3 target;
 		if(hide){
-			target = originalPosition;
+			target = hidePosition;
 		}else{
 			target = triggerPosition;
 		}

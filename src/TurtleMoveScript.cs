@@ -29,12 +29,12 @@ public class TurtleMoveScript : MonoBehaviour
 	{
 		if(path != null && path.Count > currentIndex)
 		{
-			Vector2 vec = path[currentIndex] - new Vector2(this.transform.position.x, this.transform.position.y);
+			Vector2 delta = path[currentIndex] - new Vector2(this.transform.position.x, this.transform.position.y);
 			// Forward is the local up axis, hence the +90 degree offset on the z angle.
-			Vector2 vec2 = new Vector2(Mathf.Cos ((this.transform.eulerAngles.z + 90) * Mathf.Deg2Rad), Mathf.Sin ((this.transform.eulerAngles.z +90) * Mathf.Deg2Rad));
-			float left = Mathf.Atan2(vec.y, vec.x) * Mathf.Rad2Deg;
-			float right = Mathf.Atan2(vec2.y, vec2.x) * Mathf.Rad2Deg;
-			float angle = right - left;
+			Vector2 directional = new Vector2(Mathf.Cos ((this.transform.eulerAngles.z + 90) * Mathf.Deg2Rad), Mathf.Sin ((this.transform.eulerAngles.z +90) * Mathf.Deg2Rad));
+			float curRot = Mathf.Atan2(delta.y, delta.x) * Mathf.Rad2Deg;
+			float nextRot = Mathf.Atan2(directional.y, directional.x) * Mathf.Rad2Deg;
+			float angle = nextRot - curRot;
 			// Wraps the heading error into -180..180 so it turns the shorter way.
 			if(angle > 180.0f) angle -= 360.0f;
 			if(angle < -180.0f) angle += 360.0f;
@@ -67,8 +67,8 @@ public class TurtleMoveScript : MonoBehaviour
 			// Decays at twice maxVelocity per second, so with no path the thrust dies out within
 			// half a second.
 			velocity -= Time.deltaTime * maxVelocity * 2;
-			Vector2 vec = new Vector2(Mathf.Cos ((this.transform.eulerAngles.z + 90) * Mathf.Deg2Rad), Mathf.Sin ((this.transform.eulerAngles.z +90) * Mathf.Deg2Rad));
-			rigidbody2D.AddForce(vec.normalized * velocity);
+			Vector2 directional = new Vector2(Mathf.Cos ((this.transform.eulerAngles.z + 90) * Mathf.Deg2Rad), Mathf.Sin ((this.transform.eulerAngles.z +90) * Mathf.Deg2Rad));
+			rigidbody2D.AddForce(directional.normalized * velocity);
 			
 			if(rigidbody2D.velocity.magnitude > maxVelocity)
 			{

@@ -182,10 +182,10 @@ public class TutorialScript : MonoBehaviour
 				SetGuideText("Tutorial.step6");
 				MasterAudio.FireCustomEvent("Good",this.transform.position);
 			}
-			Vector2 vec2 = new Vector2(Mathf.Cos ((controller.transform.eulerAngles.z + 90) * Mathf.Deg2Rad), Mathf.Sin ((controller.transform.eulerAngles.z +90) * Mathf.Deg2Rad));
-			float left = Mathf.Atan2(targetVec.y, targetVec.x) * Mathf.Rad2Deg;
-			float right = Mathf.Atan2(vec2.y, vec2.x) * Mathf.Rad2Deg;
-			float angle = right - left;
+			Vector2 directional = new Vector2(Mathf.Cos ((controller.transform.eulerAngles.z + 90) * Mathf.Deg2Rad), Mathf.Sin ((controller.transform.eulerAngles.z +90) * Mathf.Deg2Rad));
+			float curRot = Mathf.Atan2(targetVec.y, targetVec.x) * Mathf.Rad2Deg;
+			float nextRot = Mathf.Atan2(directional.y, directional.x) * Mathf.Rad2Deg;
+			float angle = nextRot - curRot;
 			if(angle > 180.0f) angle -= 360.0f;
 			if(angle < -180.0f) angle += 360.0f;
 			// Within 30 degrees the hint only points toward the turn needed; beyond that, turning
